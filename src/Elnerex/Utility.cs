@@ -44,13 +44,15 @@ namespace Elnerex
         }
 
         /// <summary>
-        /// Setting the parameter to null affects only this local copy, not the caller's variable.
+        /// Releases a COM wrapper and leaves other objects alone. Setting the parameter to null
+        /// affects only this local copy, not the caller's variable.
         /// </summary>
         public static bool Release(object o)
         {
             if (o != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(o);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(o))
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(o);
                 o = null;
                 return true;
             }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Elnerex.MindManager.Interop;
 using Elnerex;
-using WebServices.Core;
 
 namespace WebServices.AddIn
 {

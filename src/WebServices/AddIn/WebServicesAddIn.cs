@@ -93,6 +93,12 @@ namespace WebServices.AddIn
             _webServiceTopicType.Register();
 
             AddRibbonControls();
+
+            if (!EmbeddedMapPartsWereImported)
+            {
+                ImportEmbeddedMapParts();
+                EmbeddedMapPartsWereImported = true;
+            }
         }
         
         bool EmbeddedMapPartsWereImported

@@ -245,4 +245,388 @@ namespace Elnerex.MindManager.Interop
 		[return: MarshalAs(UnmanagedType.Interface)]
 		Document Open([In, MarshalAs(UnmanagedType.BStr)]string pFileName, [In, MarshalAs(UnmanagedType.BStr)]string pPassword = "", [In]bool Visible = true);
 	}
+
+	[ComImport, Guid("0B29A847-E509-41F0-94A7-E615EB78F4D2"), TypeIdentifier]
+	public interface IBaseObject
+	{
+		bool IsValid
+		{
+			get;
+		}
+	}
+
+	[ComImport, Guid("B5C7C55B-870D-446C-9F79-F82BB4656FE4"), TypeIdentifier]
+	public interface Application
+	{
+		Documents AllDocuments
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		Document ActiveDocument
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		int hWnd
+		{
+			get;
+		}
+
+		Ribbon Ribbon
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		Commands Commands
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		BusinessTypes BusinessTypes
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		[return: MarshalAs(UnmanagedType.BStr)]
+		string GetPath([In]MmDirectory directory);
+
+		void ShowHelp([In]int helpId);
+	}
+
+	[ComImport, Guid("A1E6CA4C-4672-4A0C-95CC-4FD1264D3E11"), TypeIdentifier]
+	public interface Documents : IDocuments
+	{
+	}
+
+	[ComImport, Guid("9998D591-1BCC-4339-93F4-F7407FF2BBDC"), TypeIdentifier]
+	public interface Document : IDocument
+	{
+	}
+
+	[ComImport, Guid("69F8CD97-E7CA-4D22-B074-9B4F29573209"), TypeIdentifier]
+	public interface Selection
+	{
+		Topic PrimaryTopic
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+	}
+
+	/// <summary>
+	/// Start runs the Execute handlers with the transaction's document as one undo step.
+	/// </summary>
+	[ComImport, Guid("A03EC5CB-7928-40F3-A398-D707D99FEE50"), TypeIdentifier]
+	public interface Transaction
+	{
+		void Start();
+
+		event ITransactionEvents_ExecuteEventHandler Execute;
+	}
+
+	[ComImport, Guid("9886B403-94A9-4882-835C-20646A9A7002"), TypeIdentifier]
+	public interface Topic : IBaseObject
+	{
+		new bool IsValid
+		{
+			get;
+		}
+
+		string Xml
+		{
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+			[param: In, MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
+
+		string Text
+		{
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+			[param: In, MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
+
+		string Guid
+		{
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+
+		Document Document
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		BusinessTopic BusinessTopic
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		Color FillColor
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		DataContainer DataContainer
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		SubTopicsLayout SubTopicsLayout
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		Topics AllSubTopics
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		Notes Notes
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		TopicTitle Title
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		[return: MarshalAs(UnmanagedType.Interface)]
+		CustomAttributes GetAttributes([In, MarshalAs(UnmanagedType.BStr)]string pUri);
+
+		/// <summary>
+		/// Returns nothing: a type named Image would clash with System.Drawing.Image where both
+		/// namespaces are used.
+		/// </summary>
+		void CreateImage([In, MarshalAs(UnmanagedType.BStr)]string pFileName);
+
+		[return: MarshalAs(UnmanagedType.Interface)]
+		Topic AddSubTopic([In, MarshalAs(UnmanagedType.BStr)]string pText);
+
+		void ResetDirty();
+
+		void Delete();
+	}
+
+	[ComImport, Guid("C7046D7A-EF1A-4C5B-A58E-10A5492D0BDA"), TypeIdentifier]
+	public interface Topics : System.Collections.IEnumerable
+	{
+		int Count
+		{
+			get;
+		}
+	}
+
+	[ComImport, Guid("1F26EF4F-7D20-4430-B303-CE872A2E72B5"), TypeIdentifier]
+	public interface BusinessTopic
+	{
+		string BusinessTypeUri
+		{
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+			[param: In, MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
+
+		string BusinessTypeVariationUri
+		{
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+			[param: In, MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
+	}
+
+	[ComImport, Guid("9615CF9E-DC5C-432F-8714-3676B9CA03C6"), TypeIdentifier]
+	public interface CustomAttributes
+	{
+		void SetAttributeValue([In, MarshalAs(UnmanagedType.BStr)]string pName, [In, MarshalAs(UnmanagedType.BStr)]string pValue);
+
+		[return: MarshalAs(UnmanagedType.BStr)]
+		string GetAttributeValue([In, MarshalAs(UnmanagedType.BStr)]string pName);
+
+		bool HasAttribute([In, MarshalAs(UnmanagedType.BStr)]string pName);
+	}
+
+	[ComImport, Guid("AC8BC1FE-1353-43C7-90E6-79F42B13D02E"), TypeIdentifier]
+	public interface Color
+	{
+		void SetARGB([In]int alpha, [In]int red, [In]int green, [In]int blue);
+	}
+
+	[ComImport, Guid("4E2D79C2-BAAF-4284-9971-864A0DA942F1"), TypeIdentifier]
+	public interface DataContainer
+	{
+		bool Visible
+		{
+			get;
+			set;
+		}
+
+		CustomProperties CustomProperties
+		{
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+	}
+
+	[ComImport, Guid("99EA6E62-6896-43AC-A706-D11E57743ACC"), TypeIdentifier]
+	public interface CustomProperties
+	{
+		[return: MarshalAs(UnmanagedType.Struct)]
+		object GetCustomPropertyValue([In, MarshalAs(UnmanagedType.BStr)]string pName);
+
+		void SetCustomPropertyValue([In, MarshalAs(UnmanagedType.BStr)]string pName, [In, MarshalAs(UnmanagedType.Struct)]object value);
+	}
+
+	[ComImport, Guid("2DECF3E1-0E05-48C5-89A1-622AD785E610"), TypeIdentifier]
+	public interface SubTopicsLayout
+	{
+		MmTopicGrowthDirection TopicGrowthDirection
+		{
+			get;
+			set;
+		}
+
+		MmFloatingTopicGrowthDirection FloatingTopicGrowthDirection
+		{
+			get;
+			set;
+		}
+	}
+
+	[ComImport, Guid("A9DE91C6-6544-4393-9022-BFC8168CF651"), TypeIdentifier]
+	public interface Notes
+	{
+		string TextXHTML
+		{
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+			[param: In, MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
+	}
+
+	[ComImport, Guid("3962906C-5D8F-4FCD-91DF-F3E2FCC229DF"), TypeIdentifier]
+	public interface TopicTitle
+	{
+		string Text
+		{
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+	}
+
+	/// <summary>
+	/// Adding a type whose URI is registered already gives the registered type.
+	/// </summary>
+	[ComImport, Guid("3DB86F54-2AD7-49F3-AB85-3324F9278BC5"), TypeIdentifier]
+	public interface BusinessTypes
+	{
+		[return: MarshalAs(UnmanagedType.Interface)]
+		BusinessType Add([In, MarshalAs(UnmanagedType.BStr)]string pUri, [In, MarshalAs(UnmanagedType.BStr)]string pIconFileName);
+	}
+
+	/// <summary>
+	/// BusinessTopicAdded is raised when a topic gets this type or a map part holding such a topic
+	/// is inserted; Refresh when the user refreshes such a topic.
+	/// </summary>
+	[ComImport, Guid("35060293-7D95-4C61-8780-BDB8ECDC485C"), TypeIdentifier]
+	public interface BusinessType
+	{
+		void AddVariation([In, MarshalAs(UnmanagedType.BStr)]string pVariationUri, [In, MarshalAs(UnmanagedType.BStr)]string pIconFileName);
+
+		void Delete();
+
+		event IBusinessTypeEvents_BusinessTopicAddedEventHandler BusinessTopicAdded;
+
+		event IBusinessTypeEvents_RefreshEventHandler Refresh;
+	}
+
+	[ComImport, Guid("DE610915-8D6E-496C-B604-9918AC1FA058"), TypeIdentifier]
+	public interface Ribbon
+	{
+		/// <summary>
+		/// Returns null when no tab has that URI.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.Interface)]
+		ribbonTab FindTab([In, MarshalAs(UnmanagedType.BStr)]string pUri);
+
+		[return: MarshalAs(UnmanagedType.Interface)]
+		ribbonTab AddTab([In, MarshalAs(UnmanagedType.BStr)]string pTitle, [In, MarshalAs(UnmanagedType.BStr)]string pUri);
+	}
+
+	[ComImport, Guid("55182BB1-C98C-4357-A810-7084BE2A0AD1"), TypeIdentifier]
+	public interface ribbonTab
+	{
+		[return: MarshalAs(UnmanagedType.Interface)]
+		RibbonGroup AddGroup([In, MarshalAs(UnmanagedType.BStr)]string pTitle);
+
+		void Delete();
+	}
+
+	[ComImport, Guid("ABF83AB0-9E52-4C32-9AF4-1765223B316E"), TypeIdentifier]
+	public interface RibbonGroup
+	{
+		[return: MarshalAs(UnmanagedType.Interface)]
+		Control AddButton([In, MarshalAs(UnmanagedType.Interface)]Command pCommand);
+
+		void Delete();
+	}
+
+	[ComImport, Guid("1655AF1E-4F75-42E0-800A-70ACE99025BF"), TypeIdentifier]
+	public interface Control
+	{
+		void Delete();
+	}
+
+	[ComImport, Guid("2F81372A-9B94-430D-935A-DB4FC0C29C61"), TypeIdentifier]
+	public interface Commands
+	{
+		[return: MarshalAs(UnmanagedType.Interface)]
+		Command Add([In, MarshalAs(UnmanagedType.BStr)]string pAddInName, [In, MarshalAs(UnmanagedType.BStr)]string pCommandName);
+	}
+
+	[ComImport, Guid("00FC4D8F-59AD-40DB-8B28-74F3C2FE0287"), TypeIdentifier]
+	public interface Command
+	{
+		string Caption
+		{
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+			[param: In, MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
+
+		string ToolTip
+		{
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+			[param: In, MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
+
+		void Delete();
+
+		event ICommandEvents_ClickEventHandler Click;
+
+		event ICommandEvents_UpdateStateEventHandler UpdateState;
+	}
 }

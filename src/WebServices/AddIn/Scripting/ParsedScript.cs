@@ -27,12 +27,7 @@ namespace WebServices.AddIn.Scripting
                 throw new ArgumentNullException("methodName");
             try
             {
-                return _dispatch.GetType().InvokeMember(
-                    methodName,
-                    BindingFlags.InvokeMethod,
-                    null,
-                    _dispatch,
-                    arguments);
+                return _engine.Invoke(methodName, arguments);
             }
             catch
             {

@@ -41,6 +41,8 @@ namespace WebServices.AddIn.Scripting
             }
             _topicWrapper = topicWrapper;
             _baseObj = new TopicScriptProxy(topicWrapper, new ScriptUtils(this));
+            _baseObj.OnErrorEvent = ShowMessage;
+            _baseObj.OnMessageEvent = ShowMessage;
         }
 
         public void Dispose()
@@ -87,7 +89,7 @@ namespace WebServices.AddIn.Scripting
 
         private string RunScript(string script, string functionName, string param)
         {
-            string retVal = string.Empty;
+            string retVal = null;
             try
             {
                 //Parse script
@@ -109,7 +111,7 @@ namespace WebServices.AddIn.Scripting
                 // Only script errors are shown to the user; other exceptions reach the caller.
                 ShowMessage(se.Message, "");                
             }
-            // Empty when the function returns nothing or a script error was shown.
+            // Null when the function returns nothing or a script error was shown.
             return retVal;
         }
     }
