@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 
@@ -13,19 +12,9 @@ namespace MapHost
     public class CommandInterpreter
     {
         public const string Help =
-            "buttons             list ribbon tabs > groups > buttons [command]\n" +
-            "click <command>     update the command's state, click it when enabled\n" +
-            "parts               list the Map Parts library\n" +
-            "new                 open a new map\n" +
-            "insert <part>       insert a map part (path under Map Parts) under the selected topic\n" +
-            "select <path>       select a topic: 0 central, 1 its first subtopic, 1.2 ...\n" +
-            "add <text>          add a subtopic to the selected topic\n" +
-            "edit <text>         change the selected topic's text\n" +
-            "set <name>=<value>  set a custom property on the selected topic\n" +
-            "refresh             refresh the selected topic (its business type's Refresh)\n" +
-            "wait                wait until no topic is refreshing (60 s at most)\n" +
-            "print               print the active map\n" +
-            "quit                disconnect the add-in and exit";
+            "buttons | click <command> | parts | new | insert <part under Map Parts>\n" +
+            "select <0 | 1 | 1.2 ...> | add <text> | edit <text> | set <name>=<value>\n" +
+            "refresh | wait | print | quit";
 
         readonly HostApplication _host;
 
@@ -37,7 +26,7 @@ namespace MapHost
 
         public TimeSpan WaitTimeout { get; set; }
 
-        /// <summary>Bad input gives "error: ..."; an exception from the add-in gives "exception: Type: message".</summary>
+        /// <summary>Bad input gives "error: ..."; an exception from the add-in "exception: Type: message".</summary>
         public string Execute(string line)
         {
             line = (line ?? "").Trim();
@@ -56,7 +45,7 @@ namespace MapHost
                     case "new": _host.NewMap(true); return "new map opened, central topic selected";
                     case "insert": return Insert(argument);
                     case "select": return Select(argument);
-                    case "add": return "added " + PathOf((MapTopic)Selected().AddSubTopic(argument));
+                    case "add": return "added " + PathOf((MapTopic)Selected().AddSubTopic(argument)) + " " + argument;
                     case "edit": Selected().Text = argument; return "edited " + PathOf(Selected());
                     case "set": return Set(argument);
                     case "refresh": return Refresh();
@@ -77,10 +66,6 @@ namespace MapHost
 
         public static string Describe(Exception e)
         {
-            while (e is TargetInvocationException && e.InnerException != null)
-            {
-                e = e.InnerException;
-            }
             return e.GetType().FullName + ": " + e.Message;
         }
 
@@ -118,19 +103,19 @@ namespace MapHost
         string Buttons()
         {
             var lines = new List<string>();
-            foreach (HostRibbonTab tab in _host.Tabs)
+            foreach (RibbonItem tab in _host.Tabs)
             {
-                if (tab.Groups.Count == 0)
+                if (tab.Items.Count == 0)
                 {
                     lines.Add(tab.Title);
                 }
-                foreach (HostRibbonGroup group in tab.Groups)
+                foreach (RibbonItem group in tab.Items)
                 {
-                    if (group.Buttons.Count == 0)
+                    if (group.Items.Count == 0)
                     {
                         lines.Add(tab.Title + " > " + group.Title);
                     }
-                    foreach (HostButton button in group.Buttons)
+                    foreach (RibbonItem button in group.Items)
                     {
                         lines.Add(tab.Title + " > " + group.Title + " > " + button.Command.Caption + " [" + button.Command.Name + "]");
                     }
@@ -141,12 +126,14 @@ namespace MapHost
 
         string Click(string name)
         {
-            HostCommand command = _host.FindCommand(name);
-            if (command == null)
+            foreach (HostCommand command in _host.CommandList)
             {
-                throw new CommandException("no command named '" + name + "'");
+                if (command.Name == name)
+                {
+                    return command.Invoke() ? "clicked " + name : name + " is disabled";
+                }
             }
-            return command.Invoke() ? "clicked " + name : name + " is disabled";
+            throw new CommandException("no command named '" + name + "'");
         }
 
         string Parts()
@@ -251,14 +238,14 @@ namespace MapHost
         {
             MapDocument map = ActiveMap();
             var text = new StringBuilder();
-            PrintTopic(text, map.CentralTopic, "0", 0, map.SelectedTopic);
+            PrintTopic(text, map.CentralTopic, 0, map.SelectedTopic);
             return text.ToString().TrimEnd('\n');
         }
 
-        static void PrintTopic(StringBuilder text, MapTopic topic, string path, int depth, MapTopic selected)
+        static void PrintTopic(StringBuilder text, MapTopic topic, int depth, MapTopic selected)
         {
             string indent = new string(' ', depth * 2);
-            text.Append(indent).Append(path).Append(' ').Append(topic.Text);
+            text.Append(indent).Append(PathOf(topic)).Append(' ').Append(topic.Text);
             text.Append(topic.BusinessTypeUri.Length > 0 ? " [web part]" : "");
             text.Append(topic.BusinessTypeVariationUri.Length > 0 ? " (refreshing)" : "");
             text.Append(topic.IsDirty ? " (edited)" : "");
@@ -271,11 +258,9 @@ namespace MapHost
             {
                 text.Append(indent).Append("    ").Append(property.Key).Append('=').Append(property.Value).Append('\n');
             }
-            IList<MapTopic> children = topic.Children;
-            for (int i = 0; i < children.Count; i++)
+            foreach (MapTopic child in topic.Children)
             {
-                string childPath = depth == 0 ? (i + 1).ToString() : path + "." + (i + 1);
-                PrintTopic(text, children[i], childPath, depth + 1, selected);
+                PrintTopic(text, child, depth + 1, selected);
             }
         }
 

@@ -10,8 +10,8 @@ using Elnerex.MindManager.Interop;
 namespace MapHost
 {
     /// <summary>
-    /// The host application. It is also its own document list, ribbon, command list and business
-    /// type list. One lock (SyncRoot) guards the whole model.
+    /// The application; also its own document list, ribbon, command list and business type list.
+    /// One lock (SyncRoot) guards the whole model.
     /// </summary>
     public class HostApplication : Application, Documents, Ribbon, Commands, BusinessTypes, IDisposable
     {
@@ -20,7 +20,7 @@ namespace MapHost
 
         readonly object _lock = new object();
         readonly List<MapDocument> _documents = new List<MapDocument>();
-        readonly List<HostRibbonTab> _tabs = new List<HostRibbonTab>();
+        readonly List<RibbonItem> _tabs = new List<RibbonItem>();
         readonly List<HostCommand> _commands = new List<HostCommand>();
         readonly Dictionary<string, HostBusinessType> _types = new Dictionary<string, HostBusinessType>();
         readonly System.Windows.Forms.Form _window;
@@ -33,10 +33,10 @@ namespace MapHost
         {
             DataFolder = Path.GetFullPath(dataFolder);
             Directory.CreateDirectory(DataFolder);
-            _tabs.Add(new HostRibbonTab(this, "Tools", ToolsTabUri));
+            AddTab("Tools", ToolsTabUri);
 
-            // Dialogs take this hidden window as owner: under Mono, MessageBox.Show with an
-            // owner whose handle is 0 throws NullReferenceException.
+            // hWnd is this hidden window's: under Mono, MessageBox.Show with an owner of handle 0
+            // throws NullReferenceException.
             _window = new System.Windows.Forms.Form();
             _window.ShowInTaskbar = false;
             _window.Text = "MapHost";
@@ -61,7 +61,7 @@ namespace MapHost
             get { return _lock; }
         }
 
-        /// <summary>What the add-in's OnConnection returned; other add-ins would get it from here.</summary>
+        /// <summary>What the add-in's OnConnection returned (what other add-ins would get).</summary>
         public object AddIn { get; private set; }
 
         public IList<MapDocument> OpenMaps
@@ -74,7 +74,7 @@ namespace MapHost
             get { lock (_lock) { return _active; } }
         }
 
-        public IList<HostRibbonTab> Tabs
+        public IList<RibbonItem> Tabs
         {
             get { lock (_lock) { return _tabs.ToArray(); } }
         }
@@ -93,29 +93,21 @@ namespace MapHost
             }
         }
 
-        public HostCommand FindCommand(string name)
-        {
-            foreach (HostCommand command in CommandList)
-            {
-                if (command.Name == name)
-                {
-                    return command;
-                }
-            }
-            return null;
-        }
-
         // ----- Add-in -----
 
         /// <summary>
-        /// Loads the assembly, creates its public type carrying the ProgId and calls its
-        /// OnConnection(application). Returns (and keeps) what that returned.
+        /// Creates the assembly's public type that has the ProgId, calls its OnConnection with
+        /// this application and returns (and keeps) what that returned.
         /// </summary>
         public object LoadAddIn(string assemblyPath, string progId)
         {
             if (_connect != null)
             {
                 throw new InvalidOperationException("An add-in is loaded already.");
+            }
+            if (!File.Exists(assemblyPath))
+            {
+                throw new FileNotFoundException("No add-in assembly at " + assemblyPath, assemblyPath);
             }
             Assembly assembly = Assembly.LoadFrom(assemblyPath);
             foreach (Type type in assembly.GetExportedTypes())
@@ -163,7 +155,7 @@ namespace MapHost
 
         // ----- Maps -----
 
-        /// <summary>A new map; a visible one becomes the active map, its central topic selected.</summary>
+        /// <summary>A visible map becomes the active map.</summary>
         public MapDocument NewMap(bool visible)
         {
             return AddMap(new MapDocument(this, visible, null));
@@ -172,7 +164,7 @@ namespace MapHost
         public MapDocument OpenMap(string fileName, bool visible)
         {
             var map = new MapDocument(this, visible, MapDocument.ReadTopicElement(fileName));
-            map.SetFileName(fileName);
+            map.FileName = fileName;
             return AddMap(map);
         }
 
@@ -200,11 +192,6 @@ namespace MapHost
                     _active = _documents.FindLast(d => d.IsVisible);
                 }
             }
-        }
-
-        internal void Remove(HostRibbonTab tab)
-        {
-            lock (_lock) { _tabs.Remove(tab); }
         }
 
         internal void Remove(HostCommand command)
@@ -255,18 +242,9 @@ namespace MapHost
             get { return this; }
         }
 
-        /// <summary>A folder under the data folder, created on demand.</summary>
         public string GetPath(MmDirectory directory)
         {
-            string name = directory.ToString();
-            if (directory == MmDirectory.mmDirectoryMapParts)
-            {
-                name = "Map Parts";
-            }
-            else if (directory == MmDirectory.mmDirectoryLocal)
-            {
-                name = "Local";
-            }
+            string name = directory == MmDirectory.mmDirectoryMapParts ? "Map Parts" : directory == MmDirectory.mmDirectoryLocal ? "Local" : directory.ToString();
             string path = Path.Combine(DataFolder, name);
             Directory.CreateDirectory(path);
             return path;
@@ -294,10 +272,9 @@ namespace MapHost
             return OpenMaps.GetEnumerator();
         }
 
-        /// <summary>The tab with that URI, or null.</summary>
         public ribbonTab FindTab(string pUri)
         {
-            foreach (HostRibbonTab tab in Tabs)
+            foreach (RibbonItem tab in Tabs)
             {
                 if (tab.Uri == pUri)
                 {
@@ -309,7 +286,7 @@ namespace MapHost
 
         public ribbonTab AddTab(string pTitle, string pUri)
         {
-            var tab = new HostRibbonTab(this, pTitle, pUri);
+            var tab = new RibbonItem(_lock, _tabs, pTitle, pUri, null);
             lock (_lock) { _tabs.Add(tab); }
             return tab;
         }
@@ -321,7 +298,6 @@ namespace MapHost
             return command;
         }
 
-        /// <summary>Registers a type; a URI registered already gives the registered type.</summary>
         BusinessType BusinessTypes.Add(string pUri, string pIconFileName)
         {
             lock (_lock)

@@ -1,105 +1,57 @@
-// Stand-in for the mind-mapping host: ribbon tabs, groups, buttons, commands and business types.
+// Stand-in for the mind-mapping host: the ribbon, commands and business types.
 using System.Collections.Generic;
 using Elnerex.MindManager.Interop;
 
 namespace MapHost
 {
-    public class HostRibbonTab : ribbonTab
+    /// <summary>A ribbon tab, group or button: tabs hold groups, groups hold buttons bound to commands.</summary>
+    public class RibbonItem : ribbonTab, RibbonGroup, Control
     {
-        readonly HostApplication _host;
-        readonly List<HostRibbonGroup> _groups = new List<HostRibbonGroup>();
+        readonly object _lock;
+        readonly List<RibbonItem> _siblings;
+        readonly List<RibbonItem> _items = new List<RibbonItem>();
 
-        internal HostRibbonTab(HostApplication host, string title, string uri)
+        internal RibbonItem(object syncRoot, List<RibbonItem> siblings, string title, string uri, HostCommand command)
         {
-            _host = host;
+            _lock = syncRoot;
+            _siblings = siblings;
             Title = title;
             Uri = uri;
+            Command = command;
         }
 
         public string Title { get; private set; }
 
         public string Uri { get; private set; }
 
-        public IList<HostRibbonGroup> Groups
+        /// <summary>A button's command; null for tabs and groups.</summary>
+        public HostCommand Command { get; private set; }
+
+        public IList<RibbonItem> Items
         {
-            get { lock (_host.SyncRoot) { return _groups.ToArray(); } }
+            get { lock (_lock) { return _items.ToArray(); } }
         }
 
         public RibbonGroup AddGroup(string pTitle)
         {
-            var group = new HostRibbonGroup(this, pTitle);
-            lock (_host.SyncRoot) { _groups.Add(group); }
-            return group;
-        }
-
-        public void Delete()
-        {
-            _host.Remove(this);
-        }
-
-        internal void Remove(HostRibbonGroup group)
-        {
-            lock (_host.SyncRoot) { _groups.Remove(group); }
-        }
-
-        internal object SyncRoot
-        {
-            get { return _host.SyncRoot; }
-        }
-    }
-
-    public class HostRibbonGroup : RibbonGroup
-    {
-        readonly HostRibbonTab _tab;
-        readonly List<HostButton> _buttons = new List<HostButton>();
-
-        internal HostRibbonGroup(HostRibbonTab tab, string title)
-        {
-            _tab = tab;
-            Title = title;
-        }
-
-        public string Title { get; private set; }
-
-        public IList<HostButton> Buttons
-        {
-            get { lock (_tab.SyncRoot) { return _buttons.ToArray(); } }
+            return Add(new RibbonItem(_lock, _items, pTitle, null, null));
         }
 
         public Control AddButton(Command pCommand)
         {
-            var button = new HostButton(this, (HostCommand)pCommand);
-            lock (_tab.SyncRoot) { _buttons.Add(button); }
-            return button;
+            var command = (HostCommand)pCommand;
+            return Add(new RibbonItem(_lock, _items, command.Caption, null, command));
+        }
+
+        RibbonItem Add(RibbonItem item)
+        {
+            lock (_lock) { _items.Add(item); }
+            return item;
         }
 
         public void Delete()
         {
-            _tab.Remove(this);
-        }
-
-        internal void Remove(HostButton button)
-        {
-            lock (_tab.SyncRoot) { _buttons.Remove(button); }
-        }
-    }
-
-    /// <summary>A ribbon button bound to a command.</summary>
-    public class HostButton : Control
-    {
-        readonly HostRibbonGroup _group;
-
-        internal HostButton(HostRibbonGroup group, HostCommand command)
-        {
-            _group = group;
-            Command = command;
-        }
-
-        public HostCommand Command { get; private set; }
-
-        public void Delete()
-        {
-            _group.Remove(this);
+            lock (_lock) { _siblings.Remove(this); }
         }
     }
 
@@ -133,7 +85,7 @@ namespace MapHost
             _host.Remove(this);
         }
 
-        /// <summary>Raises UpdateState, then Click when enabled. Returns whether it clicked.</summary>
+        /// <summary>Raises UpdateState, then Click when enabled. Returns whether it was enabled.</summary>
         public bool Invoke()
         {
             bool enabled = true;
@@ -155,23 +107,20 @@ namespace MapHost
     public class HostBusinessType : BusinessType
     {
         readonly HostApplication _host;
-        readonly List<string> _variations = new List<string>();
 
         internal HostBusinessType(HostApplication host, string uri, string iconFile)
         {
             _host = host;
             Uri = uri;
             IconFile = iconFile;
+            Variations = new List<string>();
         }
 
         public string Uri { get; private set; }
 
         public string IconFile { get; private set; }
 
-        public IList<string> Variations
-        {
-            get { lock (_host.SyncRoot) { return _variations.ToArray(); } }
-        }
+        public List<string> Variations { get; private set; }
 
         public event IBusinessTypeEvents_BusinessTopicAddedEventHandler BusinessTopicAdded;
 
@@ -179,7 +128,7 @@ namespace MapHost
 
         public void AddVariation(string pVariationUri, string pIconFileName)
         {
-            lock (_host.SyncRoot) { _variations.Add(pVariationUri); }
+            lock (_host.SyncRoot) { Variations.Add(pVariationUri); }
         }
 
         public void Delete()

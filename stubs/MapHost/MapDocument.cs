@@ -47,7 +47,7 @@ namespace MapHost
         public bool IsVisible { get; private set; }
 
         /// <summary>The file the map was loaded from or saved as; null for a new map.</summary>
-        public string FileName { get; private set; }
+        public string FileName { get; internal set; }
 
         public MapTopic CentralTopic
         {
@@ -162,14 +162,9 @@ namespace MapHost
             }
         }
 
-        internal void SetFileName(string fileName)
-        {
-            FileName = fileName;
-        }
-
         public Transaction NewTransaction(string pUndoCaption)
         {
-            return new MapTransaction(this, pUndoCaption);
+            return new MapTransaction(this);
         }
 
         public Topic VisibleCentralTopic
@@ -184,13 +179,10 @@ namespace MapHost
     {
         readonly MapDocument _document;
 
-        public MapTransaction(MapDocument document, string caption)
+        public MapTransaction(MapDocument document)
         {
             _document = document;
-            Caption = caption;
         }
-
-        public string Caption { get; private set; }
 
         public event ITransactionEvents_ExecuteEventHandler Execute;
 

@@ -11,15 +11,14 @@ using Elnerex.MindManager.Interop;
 namespace MapHost
 {
     /// <summary>
-    /// A topic. It is also its own business topic, fill color, data container, custom properties,
-    /// layout, notes and title. Every member takes the application's lock; none raises an event
-    /// while holding it.
+    /// A topic; also its own business topic, fill color, data container, custom properties,
+    /// layout, notes and title. Members take the application's lock, but raise no event in it.
     /// </summary>
     public class MapTopic : Topic, BusinessTopic, Color, DataContainer, CustomProperties, SubTopicsLayout, Notes, TopicTitle
     {
         public static readonly XNamespace Ap = "http://schemas.elnerex.com/MindManager/Application/2003";
         public static readonly XNamespace Cor = "http://schemas.elnerex.com/MindManager/Core/2003";
-        /// <summary>The stand-in's own namespace, for what it keeps besides text, attributes and subtopics.</summary>
+        /// <summary>The stand-in's own namespace, for what else a topic keeps.</summary>
         public static readonly XNamespace Mh = "urn:maphost:topic";
 
         readonly MapDocument _document;
@@ -63,17 +62,6 @@ namespace MapHost
             get { lock (_lock) { return _dirty; } }
         }
 
-        public string ImageFile
-        {
-            get { lock (_lock) { return _imageFile; } }
-        }
-
-        /// <summary>The fill color as 0xAARRGGBB, or null when none was set.</summary>
-        public int? FillArgb
-        {
-            get { lock (_lock) { return _fill; } }
-        }
-
         public IDictionary<string, object> Properties
         {
             get { lock (_lock) { return new Dictionary<string, object>(_properties); } }
@@ -82,21 +70,12 @@ namespace MapHost
         /// <summary>This topic and all below it, parents first.</summary>
         public IList<MapTopic> SelfAndDescendants()
         {
-            var result = new List<MapTopic>();
-            lock (_lock)
+            var result = new List<MapTopic> { this };
+            foreach (MapTopic child in Children)
             {
-                CollectInto(result);
+                result.AddRange(child.SelfAndDescendants());
             }
             return result;
-        }
-
-        void CollectInto(List<MapTopic> result)
-        {
-            result.Add(this);
-            foreach (MapTopic child in _children)
-            {
-                child.CollectInto(result);
-            }
         }
 
         // ----- Topic -----
@@ -112,9 +91,7 @@ namespace MapHost
             {
                 lock (_lock)
                 {
-                    XElement element = ToElement();
-                    element.AddFirst(new XAttribute(XNamespace.Xmlns + "ap", Ap), new XAttribute(XNamespace.Xmlns + "cor", Cor), new XAttribute(XNamespace.Xmlns + "mh", Mh));
-                    return element.ToString(SaveOptions.DisableFormatting);
+                    return ToElement(true).ToString(SaveOptions.DisableFormatting);
                 }
             }
             set
@@ -328,9 +305,13 @@ namespace MapHost
             }
         }
 
-        XElement ToElement()
+        XElement ToElement(bool declareNamespaces)
         {
             var e = new XElement(Ap + "Topic");
+            if (declareNamespaces)
+            {
+                e.Add(new XAttribute(XNamespace.Xmlns + "ap", Ap), new XAttribute(XNamespace.Xmlns + "cor", Cor), new XAttribute(XNamespace.Xmlns + "mh", Mh));
+            }
             if (_dirty)
             {
                 e.Add(new XAttribute("Dirty", "1"));
@@ -340,8 +321,8 @@ namespace MapHost
             AddIfSet(e, "Image", _imageFile);
             AddIfSet(e, "Fill", _fill.HasValue ? _fill.Value.ToString("X8") : "");
             AddIfSet(e, "DataVisible", _dataVisible ? "" : "0");
-            AddIfSet(e, "Growth", _growth == MmTopicGrowthDirection.mmTopicGrowthDirectionAutomatic ? "" : _growth.ToString());
-            AddIfSet(e, "FloatingGrowth", _floatingGrowth == MmFloatingTopicGrowthDirection.mmFloatingTopicGrowthDirectionMap ? "" : _floatingGrowth.ToString());
+            AddIfSet(e, "Growth", _growth == MmTopicGrowthDirection.mmTopicGrowthDirectionAutomatic ? "" : ((int)_growth).ToString());
+            AddIfSet(e, "FloatingGrowth", _floatingGrowth == MmFloatingTopicGrowthDirection.mmFloatingTopicGrowthDirectionMap ? "" : ((int)_floatingGrowth).ToString());
             foreach (KeyValuePair<string, Dictionary<string, string>> set in _attributes)
             {
                 XNamespace ns = set.Key;
@@ -363,16 +344,15 @@ namespace MapHost
             }
             foreach (KeyValuePair<string, object> pair in _properties)
             {
-                string type = pair.Value is int || pair.Value is double || pair.Value is bool || pair.Value is DateTime ? pair.Value.GetType().Name : "String";
-                string text = pair.Value is DateTime ? ((DateTime)pair.Value).ToString("o") : Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
-                e.Add(new XElement(Mh + "Property", new XAttribute("Name", pair.Key), new XAttribute("Type", type), new XAttribute("Value", text)));
+                string text = Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
+                e.Add(new XElement(Mh + "Property", new XAttribute("Name", pair.Key), new XAttribute("Type", Convert.GetTypeCode(pair.Value)), new XAttribute("Value", text)));
             }
             if (_children.Count > 0)
             {
                 var subTopics = new XElement(Ap + "SubTopics");
                 foreach (MapTopic child in _children)
                 {
-                    subTopics.Add(child.ToElement());
+                    subTopics.Add(child.ToElement(false));
                 }
                 e.Add(subTopics);
             }
@@ -398,10 +378,8 @@ namespace MapHost
             string fill = (string)e.Attribute(Mh + "Fill");
             _fill = fill == null ? (int?)null : int.Parse(fill, NumberStyles.HexNumber);
             _dataVisible = (string)e.Attribute(Mh + "DataVisible") != "0";
-            string growth = (string)e.Attribute(Mh + "Growth");
-            _growth = growth == null ? MmTopicGrowthDirection.mmTopicGrowthDirectionAutomatic : (MmTopicGrowthDirection)Enum.Parse(typeof(MmTopicGrowthDirection), growth);
-            string floating = (string)e.Attribute(Mh + "FloatingGrowth");
-            _floatingGrowth = floating == null ? MmFloatingTopicGrowthDirection.mmFloatingTopicGrowthDirectionMap : (MmFloatingTopicGrowthDirection)Enum.Parse(typeof(MmFloatingTopicGrowthDirection), floating);
+            _growth = (MmTopicGrowthDirection)((int?)e.Attribute(Mh + "Growth") ?? (int)MmTopicGrowthDirection.mmTopicGrowthDirectionAutomatic);
+            _floatingGrowth = (MmFloatingTopicGrowthDirection)((int?)e.Attribute(Mh + "FloatingGrowth") ?? (int)MmFloatingTopicGrowthDirection.mmFloatingTopicGrowthDirectionMap);
 
             _attributes.Clear();
             foreach (XElement custom in e.Elements(Cor + "Custom"))
@@ -425,7 +403,8 @@ namespace MapHost
             _properties.Clear();
             foreach (XElement property in e.Elements(Mh + "Property"))
             {
-                _properties[(string)property.Attribute("Name")] = ParseValue((string)property.Attribute("Type"), (string)property.Attribute("Value"));
+                var type = (TypeCode)Enum.Parse(typeof(TypeCode), (string)property.Attribute("Type"));
+                _properties[(string)property.Attribute("Name")] = Convert.ChangeType((string)property.Attribute("Value"), type, CultureInfo.InvariantCulture);
             }
 
             foreach (MapTopic old in _children)
@@ -442,18 +421,6 @@ namespace MapHost
                     child.ReadElement(childElement);
                     _children.Add(child);
                 }
-            }
-        }
-
-        static object ParseValue(string type, string text)
-        {
-            switch (type)
-            {
-                case "Int32": return int.Parse(text, CultureInfo.InvariantCulture);
-                case "Double": return double.Parse(text, CultureInfo.InvariantCulture);
-                case "Boolean": return bool.Parse(text);
-                case "DateTime": return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-                default: return text ?? "";
             }
         }
 
@@ -475,7 +442,7 @@ namespace MapHost
             }
         }
 
-        /// <summary>Adds a child read from a topic element (a map part); the caller raises the events.</summary>
+        /// <summary>Adds a child read from a map part's topic; the caller raises the events.</summary>
         internal MapTopic AppendFromElement(XElement e)
         {
             lock (_lock)
