@@ -1,0 +1,96 @@
+using System.IO;
+using System.Linq;
+using Elnerex.MindManager.Interop;
+using MapHost;
+using WebServices.AddIn;
+using Xunit;
+
+namespace WebServices.Tests
+{
+    public class AddInTests
+    {
+        static readonly string[] EmbeddedParts = { "Amazon Search", "eBay Search", "Flickr Photo Search", "Google Search", "Windows Live Search" };
+
+        [Fact]
+        public void FirstStartImportsTheEmbeddedPartsAndStopRemovesWhatStartAdded()
+        {
+            using (var f = new HostFixture(embeddedPartsImported: false))
+            {
+                Assert.Contains("Tools > Web Parts > Import Web Part [Import_WebPart]", f.Run("buttons"));
+                var parts = f.Run("parts");
+                foreach (var name in EmbeddedParts)
+                    Assert.Contains("Web Services/" + name + ".mmmp", parts);
+                var webServices = Path.Combine(f.Host.GetPath(MmDirectory.mmDirectoryMapParts), "Web Services");
+                var part = f.Host.OpenMap(Path.Combine(webServices, "Google Search.mmmp"), false).CentralTopic;
+                Assert.Equal(HostFixture.TopicType, part.BusinessTypeUri);
+                Assert.Equal(ServiceType.SOAP, TemplateHelper.GetTemplateFromTopic(part).ServiceType);
+
+                f.Host.UnloadAddIn();
+                Assert.Equal("Tools\n", f.Run("buttons"));
+                Assert.Null(f.Host.FindBusinessType(HostFixture.TopicType));
+
+                Directory.Delete(webServices, true);
+                f.Start();
+                Assert.Contains("(no map parts)", f.Run("parts"));
+            }
+        }
+
+        [Fact]
+        public void StopRemovesAToolsTabTheAddInMade()
+        {
+            using (var f = new HostFixture(hostHasToolsTab: false))
+            {
+                Assert.Contains("Tools > Web Parts > Import Web Part [Import_WebPart]", f.Run("buttons"));
+                f.Host.UnloadAddIn();
+                Assert.Null(f.Host.FindTab(HostApplication.ToolsTabUri));
+            }
+        }
+
+        [Fact]
+        public void ImportMakesTheWebPartInTheFolderOfADottedFileName()
+        {
+            using (var f = new HostFixture())
+            {
+                f.AddIn.ImportMapPart(f.Template("Stub.Rest Search.mmwsif"));
+
+                var file = Path.Combine(f.Host.GetPath(MmDirectory.mmDirectoryMapParts), "Web Services", "Stub", "Rest Search.mmmp");
+                var topic = f.Host.OpenMap(file, false).CentralTopic;
+                Assert.Equal(HostFixture.TopicType, topic.BusinessTypeUri);
+                Assert.Equal("Rest Search", TemplateHelper.GetTemplateFromTopic(topic).Description);
+                Assert.Contains("logo.png", topic.Xml);
+                Assert.Equal(0, topic.AllSubTopics.Count);
+            }
+        }
+
+        [Fact]
+        public void TheApiWorksOnTheObjectTheStartClassHandsOn()
+        {
+            using (var f = new HostFixture())
+            {
+                var topic = (Topic)f.Host.NewMap(true).CentralTopic.AddSubTopic("web part");
+                var template = f.AddIn.CreateBusinessTopicFromFile(topic, f.Template("Stub.Rest Search.mmwsif"), false);
+
+                Assert.Equal("Rest Search", template.Description);
+                Assert.Equal(HostFixture.TopicType, topic.BusinessTopic.BusinessTypeUri);
+                Assert.Equal("river", TemplateHelper.GetParameterValue(topic, template.Parameters[0]));
+                Assert.Equal(0, topic.AllSubTopics.Count);
+
+                template.Parameters[0].Value = "garden";
+                f.AddIn.SetParameters(topic, template.Parameters.ToArray());
+                f.AddIn.RefreshBusinessTopic(topic);
+                Assert.Equal(new[] { "Rose Garden Tour", "Herb Garden Basics", "Rooftop Garden Ideas", "Garden Birds of Spring" }, Texts(topic));
+
+                template.Parameters[0].Value = "mountain";
+                f.AddIn.SetParameters(topic, template.Parameters.ToArray());
+                f.AddIn.StartRefreshBusinessTopic(topic);
+                f.Run("wait");
+                Assert.Equal(new[] { "Mountain Hut Trail", "Mountain Lake Camping", "Winter Mountain Safety" }, Texts(topic));
+            }
+        }
+
+        internal static string[] Texts(Topic topic)
+        {
+            return topic.AllSubTopics.Cast<Topic>().Select(t => t.Text).ToArray();
+        }
+    }
+}
