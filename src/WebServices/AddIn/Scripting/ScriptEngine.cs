@@ -77,7 +77,7 @@ namespace WebServices.AddIn.Scripting
             var line = e.Location.Start.Line;
             var column = e.Location.Start.Column;
             var lines = _source.Split('\n');
-            var exception = new ScriptException(string.Format("{0} (line {1}, column {2})", e.Message, line, column))
+            var exception = new ScriptException(e.Message)
             {
                 Description = e.Message,
                 Line = line,
