@@ -17,13 +17,13 @@ namespace WebServices.Tests
             using (var f = new HostFixture(embeddedPartsImported: false))
             {
                 Assert.Contains("Tools > Web Parts > Import Web Part [Import_WebPart]", f.Run("buttons"));
-                var parts = f.Run("parts");
-                foreach (var name in EmbeddedParts)
-                    Assert.Contains("Web Services/" + name + ".mmmp", parts);
                 var webServices = Path.Combine(f.Host.GetPath(MmDirectory.mmDirectoryMapParts), "Web Services");
-                var part = f.Host.OpenMap(Path.Combine(webServices, "Google Search.mmmp"), false).CentralTopic;
-                Assert.Equal(HostFixture.TopicType, part.BusinessTypeUri);
-                Assert.Equal(ServiceType.SOAP, TemplateHelper.GetTemplateFromTopic(part).ServiceType);
+                foreach (var name in EmbeddedParts)
+                {
+                    var part = f.Host.OpenMap(Path.Combine(webServices, name + ".mmmp"), false).CentralTopic;
+                    Assert.Equal(HostFixture.TopicType, part.BusinessTypeUri);
+                    Assert.Equal(name, TemplateHelper.GetTemplateFromTopic(part).Description);
+                }
 
                 f.Host.UnloadAddIn();
                 Assert.Equal("Tools\n", f.Run("buttons"));

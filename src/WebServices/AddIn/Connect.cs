@@ -9,7 +9,6 @@ namespace WebServices.AddIn
     /// </summary>
     [ComVisible(true)]
     [ProgId(WebServicesAddIn.ProgId)]
-    [ClassInterface(ClassInterfaceType.AutoDispatch)]
     public class Connect
     {
         WebServicesAddIn _addIn;
