@@ -5,8 +5,8 @@ using System.Runtime.InteropServices;
 namespace WebServices.AddIn.Scripting
 {
     /// <summary>
-    /// Wraps the dispatch object of a parsed script; its functions are called by name through late
-    /// binding.
+    /// Wraps the dispatch object of a parsed script; its functions are called by name through the
+    /// script engine.
     /// </summary>
     public sealed class ParsedScript : IDisposable
     {
