@@ -14,6 +14,7 @@ namespace WebServices.Tests
         [Fact]
         public void FirstStartImportsTheEmbeddedPartsAndStopRemovesWhatStartAdded()
         {
+            File.WriteAllText(Path.Combine(Path.GetTempPath(), "Amazon Search.mmwsif"), new string('x', 100000));
             using (var f = new HostFixture(embeddedPartsImported: false))
             {
                 Assert.Contains("Tools > Web Parts > Import Web Part [Import_WebPart]", f.Run("buttons"));
@@ -36,12 +37,16 @@ namespace WebServices.Tests
         }
 
         [Fact]
-        public void StopRemovesAToolsTabTheAddInMade()
+        public void StopWaitsForARunningRefreshAndRemovesAToolsTabTheAddInMade()
         {
             using (var f = new HostFixture(hostHasToolsTab: false))
             {
                 Assert.Contains("Tools > Web Parts > Import Web Part [Import_WebPart]", f.Run("buttons"));
+                var topic = f.NewWebPartTopic(f.Template("Stub.Rest Search.mmwsif", t => t.Script = t.Script.Replace(
+                    "function main() {", "function main() { for (var end = Date.now() + 1000; Date.now() < end; ) {}")));
+                f.AddIn.StartRefreshBusinessTopic(topic);
                 f.Host.UnloadAddIn();
+                Assert.Contains("River Walk at Dawn", Texts(topic));
                 Assert.Null(f.Host.FindTab(HostApplication.ToolsTabUri));
             }
         }

@@ -313,21 +313,23 @@ namespace WebServices.AddIn
                 //Download image
                 if (!File.Exists(filePath))
                 {
-                    WebClient webClient = new WebClient();
-                    webClient.DownloadFile(from, filePath); //download image 
+                    using (WebClient webClient = new WebClient())
+                        webClient.DownloadFile(from, filePath); //download image 
                 }
 
                 //Resize image
-                var bmp = new Bitmap(filePath);
-                // Only images larger than 100x40 in either dimension are resized. The copy is
-                // saved next to the download with ".png" appended, e.g. logo.jpg becomes
-                // logo.jpg.png, and it is rewritten on every call.
-                if (bmp.Height > _height || bmp.Width > _width)
+                using (var bmp = new Bitmap(filePath))
                 {
-                    var resFilePath = filePath + ".png";
-                    bmp = ResizeBitmap(bmp, new Size(_width, _height), true);
-                    bmp.Save(resFilePath, ImageFormat.Png);
-                    return resFilePath;
+                    // Only images larger than 100x40 in either dimension are resized. The copy is
+                    // saved next to the download with ".png" appended, e.g. logo.jpg becomes
+                    // logo.jpg.png, and it is rewritten on every call.
+                    if (bmp.Height > _height || bmp.Width > _width)
+                    {
+                        var resFilePath = filePath + ".png";
+                        using (var resized = ResizeBitmap(bmp, new Size(_width, _height), true))
+                            resized.Save(resFilePath, ImageFormat.Png);
+                        return resFilePath;
+                    }
                 }
 
                 return filePath;

@@ -155,18 +155,14 @@ namespace WebServices.AddIn
             // name.
             string tempFileName = Path.GetTempPath() + fileShortName;
 
-            Stream input = GetType().Assembly.GetManifestResourceStream("WebServices.AddIn.TemplateLinks." + fileShortName);
-            StreamReader sr = new StreamReader(input);
-
-            Stream output = new FileInfo(tempFileName).OpenWrite();
-            StreamWriter sw = new StreamWriter(output);
-            // Copies the resource as text through the reader's and writer's default encodings.
-            sw.Write(sr.ReadToEnd());
-
-            sr.Close();
-            sw.Close();
-            input.Close();
-            output.Close();
+            using (Stream input = GetType().Assembly.GetManifestResourceStream("WebServices.AddIn.TemplateLinks." + fileShortName))
+            using (StreamReader sr = new StreamReader(input))
+            using (Stream output = new FileInfo(tempFileName).Create())
+            using (StreamWriter sw = new StreamWriter(output))
+            {
+                // Copies the resource as text through the reader's and writer's default encodings.
+                sw.Write(sr.ReadToEnd());
+            }
 
             return tempFileName;
         }
@@ -197,16 +193,15 @@ namespace WebServices.AddIn
         {
             if (disposing)
             {
+                // Runs first so background refreshes finish while the objects they use still live.
+                WebServiceTopicWrapper.WaitAllRefreshFinished();
+
                 Utility.Release(_application);
 
                 RemoveRibbonControls();
                 Helper.Dispose();
                 _webServiceTopicType.Dispose();
                 TemplateRepository.Instance.Clear();
-
-                // Runs last so background refreshes may finish before the add-in returns; the COM
-                // objects used above are already released by then.
-                WebServiceTopicWrapper.WaitAllRefreshFinished();
             }
         }
 
@@ -218,7 +213,7 @@ namespace WebServices.AddIn
 
         void _debugCommand_Click()
         {
-            Topic topic = _application.ActiveDocument.Selection.PrimaryTopic;
+            Topic topic = _application.ActiveDocument == null ? null : _application.ActiveDocument.Selection.PrimaryTopic;
             if (topic != null)
             {
                 if (MessageBox.Show("Do you want to set xml", "Warning", MessageBoxButtons.YesNo) == DialogResult.Yes)

@@ -46,7 +46,7 @@ namespace WebServices.AddIn.Scripting
         {
             if (_dispatch == null)
                 return;
-            Marshal.ReleaseComObject(_dispatch);
+            Elnerex.Utility.Release(_dispatch);
             _dispatch = null;
         }
     }

@@ -51,6 +51,8 @@ namespace WebServices.AddIn.Scripting
                 _engine.Dispose();
             // After disposal the host can no longer run scripts.
             _engine = null;
+            if (_parsedScript != null)
+                ((IDisposable)_parsedScript).Dispose();
             _parsedScript = null;
         }
 
@@ -100,7 +102,12 @@ namespace WebServices.AddIn.Scripting
                     prms[0] = param;
                 }
                 if (script!=null)  // Used in cases, when we want to run precompiled script
-                    _parsedScript = _engine.Parse(script);
+                {
+                    ParsedScript parsedScript = _engine.Parse(script);
+                    if (_parsedScript != null)
+                        ((IDisposable)_parsedScript).Dispose();
+                    _parsedScript = parsedScript;
+                }
 
                 object result = _parsedScript.CallMethod(functionName, prms);
                 if(result!=null)

@@ -120,8 +120,8 @@ namespace WebServices.AddIn.Scripting
                 string keyPath = string.Format("{0}\\{1}", TopicsRegCache, addinName);
                 // CreateSubKey means reading also creates the key when absent; any failure,
                 // including a non-string value, returns null.
-                RegistryKey key = Registry.CurrentUser.CreateSubKey(keyPath, RegistryKeyPermissionCheck.ReadSubTree);
-                return key == null ? null : (string)key.GetValue(keyName, null);
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(keyPath, RegistryKeyPermissionCheck.ReadSubTree))
+                    return key == null ? null : (string)key.GetValue(keyName, null);
             }
             catch (Exception)
             {
@@ -134,10 +134,12 @@ namespace WebServices.AddIn.Scripting
             try
             {
                 string keyPath = string.Format("{0}\\{1}", TopicsRegCache, addinName);
-                RegistryKey key = Registry.CurrentUser.CreateSubKey(keyPath, RegistryKeyPermissionCheck.ReadWriteSubTree);
-                if (key != null)
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(keyPath, RegistryKeyPermissionCheck.ReadWriteSubTree))
                 {
-                    key.SetValue(keyName, keyValue);
+                    if (key != null)
+                    {
+                        key.SetValue(keyName, keyValue);
+                    }
                 }
             }
             catch (Exception)

@@ -26,25 +26,27 @@ namespace WebServices.AddIn.Scripting
 
         public int ShowDialog()
         {
-            UserPromptForm dialog = new UserPromptForm();
-            dialog.Text = Title;
-            dialog.tbLogin.Text = _login;
-            dialog.tbPassword.Text = _password;
-            dialog.lLogin.Text = _loginTitle;
-            dialog.lPassword.Text = _passwordTitle;
-            // Owned by the host application's window when one exists, so the prompt stays above
-            // it.
-            DialogResult result = Helper.Application != null ? dialog.ShowDialog(new WindowWrapper(new System.IntPtr(Helper.Application.hWnd))) : dialog.ShowDialog();
-            // Edited values are kept only on OK; cancelling leaves the previous login and
-            // password.
-            if (result == DialogResult.OK)
+            using (UserPromptForm dialog = new UserPromptForm())
             {
-                _login = dialog.tbLogin.Text;
-                _password = dialog.tbPassword.Text;
-                return 1; // OK
+                dialog.Text = Title;
+                dialog.tbLogin.Text = _login;
+                dialog.tbPassword.Text = _password;
+                dialog.lLogin.Text = _loginTitle;
+                dialog.lPassword.Text = _passwordTitle;
+                // Owned by the host application's window when one exists, so the prompt stays above
+                // it.
+                DialogResult result = Helper.Application != null ? dialog.ShowDialog(new WindowWrapper(new System.IntPtr(Helper.Application.hWnd))) : dialog.ShowDialog();
+                // Edited values are kept only on OK; cancelling leaves the previous login and
+                // password.
+                if (result == DialogResult.OK)
+                {
+                    _login = dialog.tbLogin.Text;
+                    _password = dialog.tbPassword.Text;
+                    return 1; // OK
+                }
+                else
+                    return 0; //Cancel
             }
-            else
-                return 0; //Cancel
         }
 
         public string GetEdit(string editName)
