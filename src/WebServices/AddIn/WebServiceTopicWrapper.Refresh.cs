@@ -12,9 +12,9 @@ namespace WebServices.AddIn
         /// nothing; an empty result gives the single "no matches" subtopic. No exception leaves
         /// this method, since it is the body of a refresh thread.
         /// </summary>
-        void RefreshJob(object topicCrc)
+        void RefreshJob(object topicHash)
         {
-            var token = (string)topicCrc;
+            var token = (string)topicHash;
             var merged = false;
             try
             {
@@ -48,7 +48,7 @@ namespace WebServices.AddIn
                 {
                     _subTopicsXml = subTopicsXml;
                     var transaction = _topic.Document.NewTransaction(MergeSubTopicsTransactionTitle);
-                    transaction.Execute += t_Execute;
+                    transaction.Execute += transaction_Execute;
                     transaction.Start();
                     merged = true;
                 }

@@ -93,27 +93,27 @@ namespace WebServices.AddIn
         }
 
         [SuppressMessage("Microsoft.Concurrency", "CA8001", Justification = "_refreshingTopics is private, and its lock is safe.")]
-        static bool RegTopicRefresh(Elnerex.MindManager.Interop.Topic topic, string topicCrc)
+        static bool RegTopicRefresh(Elnerex.MindManager.Interop.Topic topic, string topicHash)
         {
             lock (_refreshingTopics)
             {
                 if (_refreshingTopics.ContainsKey(topic.Guid))
                 {
-                    if (!_refreshingTopics[topic.Guid].Equals(topicCrc))
+                    if (!_refreshingTopics[topic.Guid].Equals(topicHash))
                     {
-                        _refreshingTopics[topic.Guid] = topicCrc;
+                        _refreshingTopics[topic.Guid] = topicHash;
                         return true;
                     }
                     return false;
                 }
 
-                _refreshingTopics.Add(topic.Guid, topicCrc);
+                _refreshingTopics.Add(topic.Guid, topicHash);
                 return true;
             }
         }
 
         [SuppressMessage("Microsoft.Concurrency", "CA8001", Justification = "_refreshingTopics is private, and its lock is safe.")]
-        static void UnregRefreshTopic(Elnerex.MindManager.Interop.Topic topic, string topicCrc)
+        static void UnregRefreshTopic(Elnerex.MindManager.Interop.Topic topic, string topicHash)
         {
             lock (_refreshingTopics)
             {
@@ -123,13 +123,13 @@ namespace WebServices.AddIn
                 }
 
                 if (_refreshingTopics.ContainsKey(topic.Guid)
-                    && _refreshingTopics[topic.Guid].Equals(topicCrc))
+                    && _refreshingTopics[topic.Guid].Equals(topicHash))
                     _refreshingTopics.Remove(topic.Guid);
             }
         }
 
         [SuppressMessage("Microsoft.Concurrency", "CA8001", Justification = "_refreshingTopics is private, and its lock is safe.")]
-        static bool NewRefreshWasNotStarted(Elnerex.MindManager.Interop.Topic topic, string oldTopicCrc)
+        static bool NewRefreshWasNotStarted(Elnerex.MindManager.Interop.Topic topic, string oldTopicHash)
         {
             lock (_refreshingTopics)
             {
@@ -141,7 +141,7 @@ namespace WebServices.AddIn
                 if (!_refreshingTopics.ContainsKey(topic.Guid))
                     return false;
 
-                return _refreshingTopics[topic.Guid].Equals(oldTopicCrc);
+                return _refreshingTopics[topic.Guid].Equals(oldTopicHash);
             }
         }
 
@@ -182,9 +182,9 @@ namespace WebServices.AddIn
             {
                 // The hash doubles as a refresh token: RefreshJob receives it and can compare it
                 // with the registry to learn whether it was superseded.
-                var topicCrc = Helper.CalcMD5(_topic.Xml);
+                var topicHash = Helper.CalcMD5(_topic.Xml);
 
-                if (RegTopicRefresh(_topic, topicCrc))
+                if (RegTopicRefresh(_topic, topicHash))
                 {
                     var methodStart = new ParameterizedThreadStart(RefreshJob);
                     var thread = new Thread(methodStart);
@@ -194,7 +194,7 @@ namespace WebServices.AddIn
                         _refreshThreads.Add(thread);
                     }
 
-                    thread.Start(topicCrc);
+                    thread.Start(topicHash);
                 }
             }
         }
@@ -217,7 +217,7 @@ namespace WebServices.AddIn
             }
         }
 
-        void t_Execute(Elnerex.MindManager.Interop.Document pDocument)
+        void transaction_Execute(Elnerex.MindManager.Interop.Document pDocument)
         {
 
             // The topic may have been deleted or changed type after the refresh began; subtopics

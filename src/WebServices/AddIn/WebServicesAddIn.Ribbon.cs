@@ -22,7 +22,7 @@ namespace WebServices.AddIn
             _importWebPartCommand = _application.Commands.Add(ProgId, IMPORT_WEB_PART_COMMAND_NAME);
             _importWebPartCommand.Caption = IMPORT_WEB_PART_COMMAND_TITLE;
             _importWebPartCommand.ToolTip = Utility.GetResourceString("WebServicesTooltip");
-            _importWebPartCommand.Click += _createWebServiceTopicCommand_Click;
+            _importWebPartCommand.Click += _importWebPartCommand_Click;
             _importWebPartCommand.UpdateState += _command_UpdateState;
 
             _importWebPartButton = _ribbonGroup.AddButton(_importWebPartCommand);
@@ -38,7 +38,7 @@ namespace WebServices.AddIn
             if (_newRibbonTabCreated)
                 _ribbonTab.Delete();
 
-            _importWebPartCommand.Click -= _createWebServiceTopicCommand_Click;
+            _importWebPartCommand.Click -= _importWebPartCommand_Click;
             _importWebPartCommand.UpdateState -= _command_UpdateState;
             _importWebPartCommand.Delete();
         }

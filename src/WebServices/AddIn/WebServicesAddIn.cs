@@ -227,7 +227,7 @@ namespace WebServices.AddIn
             }
         }
 
-        void _createWebServiceTopicCommand_Click()
+        void _importWebPartCommand_Click()
         {
             OpenFileDialog fileDialog = new OpenFileDialog();
             fileDialog.Title = importDialogTitle;
