@@ -180,7 +180,7 @@ namespace WebServices.AddIn
             // to its earlier value, so assigning the type does not trigger that handling here.
             var currentMapTopicTypeValue = _webServiceTopicType.TopicAddedHandlingEnabled;
             _webServiceTopicType.TopicAddedHandlingEnabled = false;
-            mmNewTopic.BusinessTopic.BusinessTypeUri = "http://WebServices/TopicType";
+            mmNewTopic.BusinessTopic.BusinessTypeUri = WebServiceTopicType.TopicTypeUri;
             _webServiceTopicType.TopicAddedHandlingEnabled = currentMapTopicTypeValue;
 
             mmNewTopic.DataContainer.Visible = false;
@@ -218,11 +218,11 @@ namespace WebServices.AddIn
 
             // The attribute name is spelled "CustomAtrribute"; code that reads the template back
             // must use this exact spelling.
-            topic.GetAttributes("http://WebServices/TopicType")
+            topic.GetAttributes(WebServiceTopicType.TopicTypeUri)
                                        .SetAttributeValue("CustomAtrribute", 
                                                                     TemplateHelper.GetXMLFromTemplate(template));
 
-            topic.BusinessTopic.BusinessTypeUri = "http://WebServices/TopicType";
+            topic.BusinessTopic.BusinessTypeUri = WebServiceTopicType.TopicTypeUri;
 
             // An empty result means no logo or a failed download; the topic then gets neither
             // image nor fill.

@@ -143,7 +143,7 @@ namespace WebServices.AddIn
         /// </summary>
         public static WebServiceTemplate GetTemplateFromTopic(Topic topic)
         {
-            CustomAttributes custAttr = topic.GetAttributes("http://WebServices/TopicType");
+            CustomAttributes custAttr = topic.GetAttributes(WebServiceTopicType.TopicTypeUri);
             string Xml = custAttr.GetAttributeValue("CustomAtrribute");
             // Released straight after reading, so the attribute object is not used past this
             // point.

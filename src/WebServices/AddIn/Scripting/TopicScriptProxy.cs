@@ -13,7 +13,7 @@ namespace WebServices.AddIn.Scripting
         private ScriptUtils _utils;
         private ITopicWrapper _topicWrapper;
 
-        private const string TopicsRegCache = "Software\\Elnerex\\MindManager\\16\\AddIns\\Elnerex.Mm8WebPart.AddIn.16\\Cache";
+        private const string TopicsRegCache = WebServicesAddIn.BASE_REG_PATH + "\\Cache";
         
         public ScriptEventHander OnErrorEvent;
 
