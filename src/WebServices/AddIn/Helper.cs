@@ -383,14 +383,14 @@ namespace WebServices.AddIn
             if (proportional)
             {
                 float percent = 0;
-                float percI = 0;
+                float percW = 0;
                 float percH = 0;
-                percI = ((float)size.Width / (float)originalWidth);
-                percH = ((float)size.Height / (float)originalHeight);
-                if (percH < percI)
+                percW = ((float)size.Width / originalWidth);
+                percH = ((float)size.Height / originalHeight);
+                if (percH < percW)
                     percent = percH;
                 else
-                    percent = percI;
+                    percent = percW;
 
                 newWidth = (int)(originalWidth * percent);
                 newHeight = (int)(originalHeight * percent);
@@ -437,9 +437,8 @@ namespace WebServices.AddIn
             if (xml == null)
                 return null;
 
-            byte[] asciiBytes = System.Text.Encoding.Unicode.GetBytes(xml);
-            string hackedString = System.Text.Encoding.Unicode.GetString(asciiBytes);
-            return hackedString;
+            byte[] unicodeBytes = System.Text.Encoding.Unicode.GetBytes(xml);
+            return System.Text.Encoding.Unicode.GetString(unicodeBytes);
         }
 
         internal static void ShowHelp(int helpId)

@@ -39,7 +39,7 @@ namespace WebServices.AddIn
             System.GC.SuppressFinalize(this);
         }
 
-        private void Dispose(bool p)
+        private void Dispose(bool disposing)
         {
 			Utility.Release(_topic);
             _topic = null;

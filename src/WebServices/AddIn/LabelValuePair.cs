@@ -8,7 +8,7 @@ namespace WebServices.AddIn
     [Serializable]
     public class LabelValuePair
     {
-        private string _key;
+        private string _label;
         private string _value;
 
         public LabelValuePair()
@@ -22,13 +22,10 @@ namespace WebServices.AddIn
             Value = value;
         }
 
-        /// <summary>
-        /// Stored in the field _key, but serialized by property name as Label.
-        /// </summary>
         public string Label
         {
-            get { return _key; }
-            set { _key = value; }
+            get { return _label; }
+            set { _label = value; }
         }
 
         public string Value

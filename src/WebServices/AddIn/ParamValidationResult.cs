@@ -2,7 +2,7 @@ namespace WebServices.AddIn
 {
     /// <summary>
     /// Result of a parameter validation
-    /// used when calling user-defined VB-scripts
+    /// used when calling user-defined scripts
     /// </summary>
     public struct ParamValidationResult
     {

@@ -21,8 +21,7 @@ namespace WebServices.AddIn
         {
             StringReader stringReader = new StringReader(xml);
             XmlSerializer reader = new XmlSerializer(typeof(WebServiceTemplate));
-            WebServiceTemplate template1 = (WebServiceTemplate)reader.Deserialize(stringReader);
-            return template1;
+            return (WebServiceTemplate)reader.Deserialize(stringReader);
         }
 
         public static string GetXMLFromTemplate(WebServiceTemplate webServiceTemplate)
@@ -144,13 +143,13 @@ namespace WebServices.AddIn
         public static WebServiceTemplate GetTemplateFromTopic(Topic topic)
         {
             CustomAttributes custAttr = topic.GetAttributes(WebServiceTopicType.TopicTypeUri);
-            string Xml = custAttr.GetAttributeValue("CustomAtrribute");
+            string xml = custAttr.GetAttributeValue("CustomAtrribute");
             // Released straight after reading, so the attribute object is not used past this
             // point.
             Utility.Release(custAttr);
-            if (!string.IsNullOrEmpty(Xml))
+            if (!string.IsNullOrEmpty(xml))
             {
-                return CreateTemplateFromXML(Xml);
+                return CreateTemplateFromXML(xml);
             }
             return null;
         }

@@ -307,8 +307,7 @@ namespace WebServices.AddIn
                 throw new ArgumentNullException("propParam", Utility.GetResourceString("UnableToFindTopicProperty"));
             }
 
-            var parameterValue = TemplateHelper.GetParameterValue(_topic, prop);
-            return parameterValue;
+            return TemplateHelper.GetParameterValue(_topic, prop);
         }
 
         /// <summary>
@@ -605,9 +604,7 @@ namespace WebServices.AddIn
 
             var xml = new XmlDocument();
             xml.LoadXml(topic.Xml);
-            var result = IsNodeDirty(xml.DocumentElement);
-
-            return result;
+            return IsNodeDirty(xml.DocumentElement);
         }
 
         /// <summary>

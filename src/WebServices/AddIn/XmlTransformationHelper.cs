@@ -31,13 +31,13 @@ namespace WebServices.AddIn
         {
             try
             {
-                XmlDocument xd = new XmlDocument(); 
-                xd.XmlResolver = null;
-                xd.LoadXml(xml);
-                XmlDocument xd2 = new XmlDocument();
-                xd2.XmlResolver = null;
-                xd2.LoadXml(xsl);
-                return Transform(ref xd, ref xd2);
+                XmlDocument xmlDocument = new XmlDocument(); 
+                xmlDocument.XmlResolver = null;
+                xmlDocument.LoadXml(xml);
+                XmlDocument xslDocument = new XmlDocument();
+                xslDocument.XmlResolver = null;
+                xslDocument.LoadXml(xsl);
+                return Transform(ref xmlDocument, ref xslDocument);
             }
             catch (System.Exception)
             {
